@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Notification : MonoBehaviour
+{
+	public TextMesh textM;
+
+	public Renderer[] renderers;
+}

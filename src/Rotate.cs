@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		base.transform.Rotate(new Vector3(0f, 0f, Time.deltaTime));
+	}
+}
