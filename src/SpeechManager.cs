@@ -7,6 +7,7 @@ public class SpeechManager : MonoBehaviour {
     public AudioSource srcIntro;
 	public AudioSource musicSrc;
     public TextMesh dynamicTextMesh; // Should only really use on 3D games
+    public string url = "http://translate.google.com/translate_tts";
 
 	// Always use
 	void Awake () {
@@ -21,13 +22,13 @@ public class SpeechManager : MonoBehaviour {
         dynamicName = dynamicName.Replace(".xml", string.Empty);
         Debug.Log("Slots name: " + dynamicName);
         
-        WWW w = new WWW("http://translate.google.com/translate_tts?tl=en&q=Welcome%20To%20" + dynamicName + "%20slots");
+        WWW w = new WWW(url + "?tl=en&q=Welcome%20To%20" + dynamicName + "%20slots");
 		yield return w;
 
         srcIntro.clip = w.GetAudioClip(false, false, AudioType.MPEG); //fails memory leak in some versions of unity iOS when true
 		srcIntro.Play();
 
-        WWW w2 = new WWW("http://translate.google.com/translate_tts?tl=en&q=" + dynamicName + "!");
+        WWW w2 = new WWW(url + "?tl=en&q=" + dynamicName + "!");
 		yield return w2;
 
 		src.clip = w2.GetAudioClip(false, false, AudioType.MPEG);
