@@ -129,7 +129,7 @@ public class SlotMachineProgram : MonoBehaviour
             UpdateScore(-1, 0f); // initialize score
         } else {
             score = PlayerPrefs.GetInt("savedScore");
-            UpdateScore(-1, 0f);
+            UpdateScore(score, 0f);
         }
        
         numTimesPlayed++;
@@ -462,11 +462,11 @@ public class SlotMachineProgram : MonoBehaviour
 		// Here we do the win/loses
 		if (mat1.mainTexture.name == mat2.mainTexture.name) {
 
-			StartCoroutine(FreeGame());
-
 			if (mat2.mainTexture.name == mat3.mainTexture.name) {
 				StartCoroutine(Jackpot());
 			}
+
+			StartCoroutine(FreeGame());
 		} else {
 			StartCoroutine(NoLuck());
 		}
