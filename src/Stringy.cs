@@ -79,6 +79,7 @@ public class Stringy : MonoBehaviour {
 						os = os.Replace("\n ", "\n");	// remove leading spaces
 						
 						num = (pos - lastSpace);	// restart counting the number of chars since the last wrap
+						lastSpace = -1;		// that space is used up
 					}
 				} else {
 					lastSpace = pos;		// record a space to break at
