@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using LitJson;
 using UnityEngine;
 
 public class Scene
@@ -133,9 +131,9 @@ public class Host
 			});
 		var service = GooseWebservice.Instance;
 		var result = method.Invoke(service, values);
-		if (result != null) Console.WriteLine(result is JsonData j ? j.ToJson() : result);
+		if (result != null) Console.WriteLine(result);
 		float progress = -1;
-		for (var end = DateTime.Now.AddSeconds(20); !answered && values.Length > 0 && DateTime.Now < end;)
+		for (var end = DateTime.Now.AddSeconds(20); !answered && values.LastOrDefault() is Delegate && DateTime.Now < end;)
 		{
 			PlayerLoop.Frame();
 			if (args[0] == "FetchAPK" && service.FetchAPKProgress() != progress)
@@ -179,7 +177,4 @@ public class Host
 		Add<BoxCollider>(g, c => c.size = new Vector3(width, height, 1));
 
 	public static AudioClip Clip(string name) => new AudioClip { name = name };
-
-	public static T Field<T>(object o, string name) =>
-		(T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 }

@@ -29,7 +29,7 @@ public class ServerTests : Session
 	[Fact]
 	public void TheMachinesNameIsSpokenAtStartAndAfterTheWinMusic()
 	{
-		string printed = output + Run("wait 1");
+		string printed = output + Run("wait 2");
 		Assert.Contains("SpeechIntro plays " + server.Urls.First() + "/translate_tts?tl=en&q=Welcome%20To%20Lucky%20slots (" +
 			Spoken("Welcome To Lucky slots") + " bytes)", printed);
 		printed = Run("key C", "wait 1");

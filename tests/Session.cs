@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,9 @@ public abstract class Session : IDisposable
 	/// <summary>What `show` prints after NAME's colon.</summary>
 	protected string Shown(string name) =>
 		host.Show().Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).FirstOrDefault();
+
+	protected static T Field<T>(object o, string name) =>
+		(T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
 	public virtual void Dispose()
 	{

@@ -37,7 +37,7 @@ public class Slots5Tests : Session
 		Assert.Equal("50", Shown("Experience"));
 		Assert.Equal(Enumerable.Range(0, 5).Select(n => "Reel" + n + " plays Stop" + n),
 			Regex.Matches(printed + Run("wait 6"), @"Reel\d plays Stop\d").Select(m => m.Value));
-		var faces = Host.Field<int[]>(machine, "faceIcons");
+		var faces = Field<int[]>(machine, "faceIcons");
 		foreach (var (row, offset) in new[] { ("top", 2), ("middle", 1), ("bottom", 0) })
 			Assert.Equal(string.Join(" ", machine.reels.Select(r => Slots5.iconNames[faces[r.number * 3 + offset]])), Shown("row " + row));
 	}

@@ -137,8 +137,6 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
-
 		public static implicit operator bool(AnimationState s) => s != null;
 	}
 
@@ -146,18 +144,16 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public AnimationClip clip;
-		public string playing;
 
 		public AnimationState this[string name] => states.GetValueOrDefault(name);
 
-		public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { name = newName };
+		public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState();
 
 		public bool Play() => Play(clip?.name);
 
 		public bool Play(string animation)
 		{
 			if (animation == null) return false;
-			playing = animation;
 			Debug.Log("[animation] " + name + " plays " + animation);
 			return true;
 		}
