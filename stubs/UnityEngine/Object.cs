@@ -152,8 +152,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-
-		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 	}
 
 	public class Transform : Component, IEnumerable

@@ -196,7 +196,6 @@ namespace UnityEngine
 			{
 				WaitForSeconds => () => Time.time >= at,
 				WWW www => () => www.isDone,
-				Coroutine other => () => other.done,
 				_ => () => frame > now,
 			};
 		}
