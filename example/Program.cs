@@ -32,8 +32,18 @@ public class Host
 		host.Quit();
 	}
 
-	/// <summary>Runs one command; false once it is quit.</summary>
+	/// <summary>Runs one command; false once it is quit. A mistyped argument prints why and the session goes on.</summary>
 	public bool Run(string line)
+	{
+		try { return Command(line); }
+		catch (Exception e) when (e is ArgumentException || e is FormatException)
+		{
+			Console.WriteLine(e.Message);
+			return true;
+		}
+	}
+
+	bool Command(string line)
 	{
 		var words = line.Trim().Split(' ', 2);
 		string rest = words.Length > 1 ? words[1] : null;

@@ -163,6 +163,7 @@ public class Slots3dTests : Session
 	public void CoinsAreSavedAtQuitAndShownAtTheNextLaunch()
 	{
 		Run("key I", "wait 1.5");
+		Assert.Equal("nothing named Foo on screen\nRequested value 'Q' was not found.\n", Run("click Foo", "key Q").Replace("\r", ""));
 		host.Quit();
 		PlayerPrefs.file = PlayerPrefs.file;
 		Start("slots3d");
