@@ -100,7 +100,7 @@ public class Bonus : MonoBehaviour
 			clickableObjects[i].obj.collider2D.enabled = true;
 			// Each chosen value is removed, so winningAmounts needs at least as many entries as
 			// clickableObjects.
-			int selectedValue = Random.Range(0, valueBundle.Count - 1);
+			int selectedValue = Random.Range(0, valueBundle.Count);
 			// For example, a value of 20 at a bet of 5 gives a prize of 100.
 			clickableObjects[i].obj.GetComponent<BonusObjectValue>().Value = ((float)valueBundle[selectedValue]) * multiplier;
 			valueBundle.RemoveAt(selectedValue);
@@ -169,6 +169,12 @@ public class Bonus : MonoBehaviour
 	/// </summary>
 	public void BonusClick(tk2dUIItem item)
 	{
+		// Once the picks are used up, nothing more is picked while the round ends.
+		if(attempts <= 0)
+		{
+			return;
+		}
+		
 		if(audioInfo.Length > 3 && audioInfo[3].audioClip)
 		{
 			audioSources[3].volume = audioInfo[3].audioVolume;

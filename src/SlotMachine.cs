@@ -291,8 +291,8 @@ public class SlotMachine : MonoBehaviour
 	{
 		tempBonusState = 0;
 		
-		// Every line is evaluated, but StopSpin sums winnings only for the first lineCount lines.
-		for(int i = 0; i < lines.Length; i++)
+		// Only the first lineCount lines, the ones bet on, are evaluated.
+		for(int i = 0; i < lineCount; i++)
 		{
 			lines[i].lineParent.SetActive(false);
 			lines[i].winningValue = 0;			
@@ -309,7 +309,7 @@ public class SlotMachine : MonoBehaviour
 				
 				if(icons[faceIcons[lines[i].lineNumbers[j]]].Amount == 2)
 				{
-					lines[i].winningValue = icons[faceIcons[lines[i].lineNumbers[j]]].xTwo * betAmounts[currentBet];
+					lines[i].winningValue = Mathf.Max(lines[i].winningValue, icons[faceIcons[lines[i].lineNumbers[j]]].xTwo * betAmounts[currentBet]);
 				}
 				
 				if(icons[faceIcons[lines[i].lineNumbers[j]]].Amount == 3)
@@ -418,7 +418,8 @@ public class SlotMachine : MonoBehaviour
 					}
 				}
 				
-				if(tempBonusState > 0)
+				// BonusFade sets bonusGame at once, so the round is begun only once.
+				if(tempBonusState > 0 && !bonusGame)
 				{
 					StartCoroutine(BonusFade());
 				}

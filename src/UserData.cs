@@ -111,7 +111,7 @@ public class UserData : MonoBehaviour
 	public void AddExperience(float amount)
 	{
 		PlayerPrefs.SetFloat("Experience", currentExperience + amount);
-		if (currentExperience >= expToLevel)
+		if (currentExperience + amount >= expToLevel)
 		{
 			PlayerPrefs.SetInt("Level", currentLevel + 1);
 			PlayerPrefs.SetFloat("LastLevelExperience", expToLevel);

@@ -58,6 +58,7 @@ public class Slots5Tests : Session
 	[InlineData(new[] { 0, 0, 1, 2, 3 }, 50)]
 	[InlineData(new[] { 2, 2, 2, 2, 3 }, 1500)]
 	[InlineData(new[] { 3, 3, 3, 3, 3 }, 5000)]
+	[InlineData(new[] { 2, 2, 2, 0, 0 }, 750)]
 	public void ALinePaysItsIconsMultipleOfTheBetForTwoToFiveOfAKind(int[] strips, float pay)
 	{
 		Strips(strips);
@@ -111,14 +112,14 @@ public class Slots5Tests : Session
 	public void ScattersOnALineGiveFreeSpinsSpunEveryTwoIdleSeconds(int scatters, int spins)
 	{
 		Strips(Enumerable.Range(0, 5).Select(n => n < scatters ? 4 : n - 3).ToArray());
-		Run("click SpinButton", "wait 6");
-		Assert.Equal("Free Spins " + 5 * spins, Shown("FreeSpinsText"));
+		Run("click LinesDown", "click LinesDown", "click SpinButton", "wait 6");
+		Assert.Equal("Free Spins " + 3 * spins, Shown("FreeSpinsText"));
 		Strips(0, 1, 2, 3, 5);
 		float coins = Coins;
 		Run("click SpinButton", "wait 1");
 		Assert.Equal(coins, Coins);
 		Run("wait 5");
-		Assert.Equal("Free Spins " + (5 * spins - 1), Shown("FreeSpinsText"));
+		Assert.Equal("Free Spins " + (3 * spins - 1), Shown("FreeSpinsText"));
 		Assert.Equal(coins, Coins);
 	}
 
@@ -126,7 +127,7 @@ public class Slots5Tests : Session
 	public void BonusSymbolsStartTheBonusRoundWherePicksRevealPrizesThatArePaid()
 	{
 		Strips(5, 5, 5, 1, 2);
-		Assert.Contains("BonusWord plays ShowBonusWord", Run("click SpinButton", "wait 6"));
+		Assert.Single(Regex.Matches(Run("click SpinButton", "wait 6"), "BonusWord plays ShowBonusWord"));
 		Run("wait 4");
 		Assert.Contains("BonusScene", Shown("open"));
 		Assert.Equal("3 Choices Left", Shown("ChoicesLeft"));
@@ -137,7 +138,7 @@ public class Slots5Tests : Session
 		Run("click Pick2", "wait 1");
 		Assert.Equal("1 Choice Left", Shown("ChoicesLeft"));
 		float prizes = new[] { "Prize1", "Prize2" }.Sum(p => float.Parse(Shown(p)));
-		Run("click Pick6", "wait 1.5");
+		Run("click Pick6", "click Pick5", "wait 1.5");
 		prizes += float.Parse(Shown("Prize6"));
 		Assert.All(Enumerable.Range(1, 6), i => Assert.True(float.Parse(Shown("Prize" + i)) % 10 == 0));
 		Run("wait 3");
@@ -146,12 +147,25 @@ public class Slots5Tests : Session
 	}
 
 	[Fact]
+	public void EveryWinningAmountCanBeAPrize()
+	{
+		var prizes = new System.Collections.Generic.HashSet<string>();
+		for (int round = 0; round < 20 && !prizes.Contains("2000"); round++)
+		{
+			Run("key B", "wait 4.5", "click Pick1", "click Pick2", "click Pick3", "wait 1.5");
+			prizes.UnionWith(Enumerable.Range(1, 6).Select(i => Shown("Prize" + i)));
+			Run("wait 4");
+		}
+		Assert.Contains("2000", prizes);
+	}
+
+	[Fact]
 	public void PlayerDataIsKeptAndALevelUpDoublesTheNextThreshold()
 	{
 		Strips(0, 1, 2, 3, 4);
 		Run("key X", "wait 0.1");
 		Assert.Equal("1,000", Shown("Experience"));
-		Assert.StartsWith("1.00", Shown("experience bar"));
+		Assert.Equal("2", Shown("Level"));
 		Run("click SpinButton", "wait 6");
 		Assert.Equal("2", Shown("Level"));
 		Assert.Equal(2000, PlayerPrefs.GetFloat("ExperienceToLevel"));

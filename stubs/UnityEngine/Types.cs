@@ -86,6 +86,7 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
 		public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
+		public static float Max(float a, float b) => Math.Max(a, b);
 	}
 
 	public static class Random
