@@ -130,7 +130,7 @@ public class Host
 		bool answered = false;
 		var callback = parameters.LastOrDefault()?.ParameterType;
 		if (callback == typeof(GooseWebservice.Callback))
-			values[strings] = new GooseWebservice.Callback(data => { answered = true; Console.WriteLine("callback: " + data.ToJson()); });
+			values[strings] = new GooseWebservice.Callback(data => { answered = true; Console.WriteLine("callback: " + (data?.ToJson() ?? "null")); });
 		else if (callback == typeof(GooseWebservice.APKCallback))
 			values[strings] = new GooseWebservice.APKCallback(bytes => { answered = true; Console.WriteLine("callback: apk of " + bytes.Length + " bytes"); });
 		else if (callback == typeof(GooseWebservice.TextureCallback))

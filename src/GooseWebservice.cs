@@ -52,7 +52,7 @@ public class GooseWebservice : MonoBehaviour
 	{
 		string args = "?json&action=list&subject=jobs&state=open_unlocked&jobtype=" + WWW.EscapeURL(jobtype);
 		Log(url + args);
-		WWW www = new WWW(url + args);
+		using WWW www = new WWW(url + args);
 		while (!www.isDone)
 		{
 			yield return null;
@@ -241,7 +241,7 @@ public class GooseWebservice : MonoBehaviour
 	{
 		string args = "?json&action=get&subject=image&appid=" + imageID;
 		Log(url + args);
-		WWW www = new WWW(url + args);
+		using WWW www = new WWW(url + args);
 		yield return www;
 		callback(www.texture, label);
 	}
@@ -253,7 +253,17 @@ public class GooseWebservice : MonoBehaviour
 			yield return null;
 		}
 		Debug.Log(www.text);
-		JsonData data = JsonMapper.ToObject(www.text);
+		// A failed request (no answer, or an error page) gives the callback null.
+		JsonData data = null;
+		if (www.error == null)
+		{
+			data = JsonMapper.ToObject(www.text);
+		}
+		else
+		{
+			Debug.LogError(www.error);
+		}
+		www.Dispose();
 		if (callback != null)
 		{
 			callback(data);
@@ -281,7 +291,7 @@ public class GooseWebservice : MonoBehaviour
 
 	public WWW FinishWWW(string jobid, string jobtype)
 	{
-		string args = "?json&action=finish&subject=jobs&jobtype=" + jobtype + "&jobid=" + jobid;
+		string args = "?json&action=finish&subject=jobs&jobtype=" + WWW.EscapeURL(jobtype) + "&jobid=" + jobid;
 		Log(url + args);
 		return new WWW(url + args);
 	}

@@ -57,6 +57,9 @@ public class ServerTests : Session
 		var status = Goose("Status");
 		Assert.Equal(new[] { 3, 1, 1 }, new[] { (int)status["open"], (int)status["locked"], (int)status["finished"] });
 		Assert.True((bool)status["upload_limit_reached"]);
+
+		GooseWebservice.Instance.url = "http://127.0.0.1:1/goose/";
+		Assert.Contains("callback: null", Run("goose Status"));
 	}
 
 	[Fact]

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient http = new HttpClient();
 		readonly string url;
@@ -74,6 +74,9 @@ namespace UnityEngine
 			data = data,
 			length = data.Length > 44 && data[0] == 'R' ? (data.Length - 44f) / BitConverter.ToInt32(data, 28) : 0f,
 		};
+
+		/// <summary>Lets go of the downloaded bytes.</summary>
+		public void Dispose() => data = Array.Empty<byte>();
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
 	}
