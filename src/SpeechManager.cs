@@ -35,8 +35,8 @@ public class SpeechManager : MonoBehaviour {
 	}
 	
 	public void PlayAmazingMusic () {
-		StopAllCoroutines();
-		StartCoroutine(PlayMusic ());
+		StopCoroutine("PlayMusic");	// Start may still be fetching the speech
+		StartCoroutine("PlayMusic");
 	}
 	
 	IEnumerator PlayMusic () {
