@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -149,7 +150,7 @@ public class Slots5Tests : Session
 	[Fact]
 	public void EveryWinningAmountCanBeAPrize()
 	{
-		var prizes = new System.Collections.Generic.HashSet<string>();
+		var prizes = new HashSet<string>();
 		for (int round = 0; round < 20 && !prizes.Contains("2000"); round++)
 		{
 			Run("key B", "wait 4.5", "click Pick1", "click Pick2", "click Pick3", "wait 1.5");
