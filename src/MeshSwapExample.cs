@@ -12,7 +12,7 @@ public class MeshSwapExample: MonoBehaviour
 	void Awake()
 	{
 		// Either create a new object based on the lowPolyObject
-		if (Platforms.platform == Platform.iPhone) {
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			// The copy appears at this object's position with no rotation and is not parented to
 			// it.
 			Instantiate( lowPolyObject, transform.position, Quaternion.identity );
