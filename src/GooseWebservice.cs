@@ -16,7 +16,7 @@ public class GooseWebservice : MonoBehaviour
 
 	private static GooseWebservice _instance;
 
-	private string[] _jobtypes = new string[4]
+	private string[] _jobtypes = new string[]
 	{
 		"Build",
 		"Publish",
@@ -70,10 +70,10 @@ public class GooseWebservice : MonoBehaviour
 	{
 		string args = "?json&action=store&subject=image&appid=" + appid + "&label=" + WWW.EscapeURL(label);
 		Log(url + args + " " + filename);
-		WWWForm wWWForm = new WWWForm();
+		WWWForm form = new WWWForm();
 		byte[] contents = System.IO.File.ReadAllBytes(filename);
-		wWWForm.AddBinaryData(label, contents);
-		return new WWW(url + args, wWWForm);
+		form.AddBinaryData(label, contents);
+		return new WWW(url + args, form);
 	}
 
 	public void SendAPK(string appid, string filename, Callback callback)
@@ -86,11 +86,11 @@ public class GooseWebservice : MonoBehaviour
 	{
 		string args = "?json&action=store&subject=apk&appid=" + appid;
 		Log(url + args + " " + filename);
-		WWWForm wWWForm = new WWWForm();
-		byte[] array = System.IO.File.ReadAllBytes(filename);
-		Debug.Log("Sending apk: " + array.Length + " bytes");
-		wWWForm.AddBinaryData("apk", array);
-		return new WWW(url + args, wWWForm);
+		WWWForm form = new WWWForm();
+		byte[] contents = System.IO.File.ReadAllBytes(filename);
+		Debug.Log("Sending apk: " + contents.Length + " bytes");
+		form.AddBinaryData("apk", contents);
+		return new WWW(url + args, form);
 	}
 
 	public void Status(Callback callback)
@@ -342,8 +342,7 @@ public class GooseWebservice : MonoBehaviour
 		{
 			PeekNextBuildJob(TestStatusCallback);
 		}
-		string[] array = _jobtypes;
-		foreach (string jobtype in array)
+		foreach (string jobtype in _jobtypes)
 		{
 			if (GUILayout.Button("Get Open Jobs of type: " + jobtype))
 			{
