@@ -49,9 +49,9 @@ public class AdManager : MonoBehaviour
 			if (doPlayhaven)
 			{
 				Debug.Log("Show Playhaven Interstitial!");
-				PlayHavenContentRequester component = GetComponent<PlayHavenContentRequester>();
-				component.placement = "ad";
-				component.Request();
+				PlayHavenContentRequester requester = GetComponent<PlayHavenContentRequester>();
+				requester.placement = "ad";
+				requester.Request();
 			}
 			if (doChartboost)
 			{

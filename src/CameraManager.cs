@@ -23,12 +23,12 @@ public class CameraManager : MonoBehaviour
 
 	private void PrepGame()
 	{
-		Go.to(base.transform, 1f, new TweenConfig().position(camPosClose.position, false));
+		Go.to(transform, 1f, new TweenConfig().position(camPosClose.position, false));
 		hasZoomedIn = true;
 	}
 
 	private void ResetCamPos()
 	{
-		base.transform.position = camPosFar.position;
+		transform.position = camPosFar.position;
 	}
 }

@@ -8,6 +8,6 @@ public class Rotate : MonoBehaviour
 
 	private void Update()
 	{
-		base.transform.Rotate(new Vector3(0f, 0f, Time.deltaTime));
+		transform.Rotate(new Vector3(0f, 0f, Time.deltaTime));
 	}
 }

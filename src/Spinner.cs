@@ -32,22 +32,22 @@ public class Spinner : MonoBehaviour
 			{
 				if (elements[i].localPosition.y < elements[j].localPosition.y)
 				{
-					Transform transform = elements[i];
+					Transform swap = elements[i];
 					elements[i] = elements[j];
-					elements[j] = transform;
+					elements[j] = swap;
 				}
 			}
 			startPositions[i] = elements[i].localPosition;
 		}
-		totalLength = (startPositions[0].y - startPositions[1].y) * (float)elements.Length;
+		totalLength = (startPositions[0].y - startPositions[1].y) * elements.Length;
 	}
 
 	private void ReelUpdate()
 	{
-		float num = _offset % 1f;
+		float fraction = _offset % 1f;
 		for (int i = 0; i < elements.Length; i++)
 		{
-			elements[i].localPosition = startPositions[i] - new Vector3(0f, num * totalLength, 0f);
+			elements[i].localPosition = startPositions[i] - new Vector3(0f, fraction * totalLength, 0f);
 			if (elements[i].localPosition.y < startPositions[0].y - totalLength)
 			{
 				elements[i].localPosition += new Vector3(0f, totalLength, 0f);

@@ -42,8 +42,8 @@ public class UserData : MonoBehaviour
 
 	private void Awake()
 	{
-		UnityEngine.Object.DontDestroyOnLoad(base.transform.gameObject);
-		audioSources = UnityEngine.Object.FindObjectsOfType<AudioSource>();
+		DontDestroyOnLoad(gameObject);
+		audioSources = FindObjectsOfType<AudioSource>();
 		if (!PlayerPrefs.HasKey("Coins"))
 		{
 			ResetUserData();
@@ -122,9 +122,7 @@ public class UserData : MonoBehaviour
 	private void RefreshGUI()
 	{
 		levelExpReadout.text = currentExperience.ToString("n0");
-		float num = currentExperience - lastExpToLevel;
-		float num2 = expToLevel - lastExpToLevel;
-		levelExpProgress.Value = num / num2;
+		levelExpProgress.Value = (currentExperience - lastExpToLevel) / (expToLevel - lastExpToLevel);
 		coinsReadout.text = fluxCoins.ToString("n0");
 		levelReadout.text = currentLevel.ToString();
 	}
